@@ -32,6 +32,8 @@ public class CynoRelTests
         Assert.Equal("20", instance.GetPropertyValue("MATERIAL").StringValue);
         Assert.Equal(6, instance.GetPropertyValue("WALL_THICKNESS").DoubleValue);
         Assert.Equal(new[] { 300.0, 0, 300, 0, 0, 1 }, new[] { runPort.LocationInMM.X, runPort.LocationInMM.Y, runPort.LocationInMM.Z, runPort.Direction.X, runPort.Direction.Y, runPort.Direction.Z }.Select(v => System.Math.Round(v, 9)));
+        Port bent = Program.Place(Elbow.Concat(new[] { "wanqu_jiaodu=120" }), out elements).runPort;
+        Assert.Equal(new[] { -0.866025404, 0, -0.5 }, new[] { bent.Orientation.X, bent.Orientation.Y, bent.Orientation.Z }.Select(v => System.Math.Round(v, 9)));
     }
 
     [Fact]
@@ -68,8 +70,17 @@ public class CynoRelTests
     public void FontSettingsAreReadAndSet()
     {
         Assert.Equal(new[] { 1, 3 }, xmlProcessor.get_ziti_canshu("zhusi"));
-        xmlProcessor.set_ziti_canshu(new[] { 2, 5 });
-        Assert.Equal(new[] { 2, 5 }, xmlProcessor.get_ziti_canshu("zhusi"));
+        string file = System.IO.Path.Combine(System.Environment.GetEnvironmentVariable("_USTN_PROJECTDATASET"), "Schemas", "zhusi_ziti_yangshi.xml");
+        try
+        {
+            xmlProcessor.set_ziti_canshu(new[] { 2, 5 });
+            Assert.Equal(new[] { 2, 5 }, xmlProcessor.get_ziti_canshu("zhusi"));
+            Assert.Contains("<zigao>5</zigao>", System.IO.File.ReadAllText(file));
+        }
+        finally
+        {
+            xmlProcessor.set_ziti_canshu(new[] { 1, 3 });
+        }
     }
 
     [Fact]

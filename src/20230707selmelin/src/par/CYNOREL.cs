@@ -97,7 +97,7 @@ namespace CYNOREL
             this.mainPort.LocationInMM = DPoint3d.FromXYZ(0, 0, 0);
             DVector3d RunPortDirection = DVector3d.FromXYZ(Math.Sin(System.Math.PI / 180 * this.wanqu_jiaodu) * Math.Cos(Math.PI / 180 * this.wanqu_jiaodu), 0,
                                    Math.Sin(Math.PI / 180 * this.wanqu_jiaodu) * Math.Sin(Math.PI / 180 * this.wanqu_jiaodu));
-            DVector3d RunportOrientation = DVector3d.FromXYZ(-Math.Sin(Math.PI / 180 * this.wanqu_jiaodu) * Math.Cos(Math.PI / 180 * this.wanqu_jiaodu), 0, Math.Cos(Math.PI / 180 * this.wanqu_jiaodu) * Math.Cos(Math.PI / 180 * this.wanqu_jiaodu));
+            DVector3d RunportOrientation = DVector3d.FromXYZ(-Math.Sin(Math.PI / 180 * this.wanqu_jiaodu), 0, Math.Cos(Math.PI / 180 * this.wanqu_jiaodu));
             RunPortDirection.TryNormalize(out RunPortDirection);
             RunportOrientation.TryNormalize(out RunportOrientation);
             this.runPort.Direction = RunPortDirection;
@@ -318,6 +318,7 @@ namespace CYNOREL
 
                 i++;
             }
+            system_ziti_xml.Save(tag2);
         }
     }
 
