@@ -7,7 +7,7 @@ using CYNOREL;
 using Example;
 using Xunit;
 
-// Run with _USTN_PROJECTDATASET set to src/20230707selmelin/dataset and MONO_IOMAP=all (see README).
+// Run with _USTN_PROJECTDATASET set to dataset and MONO_IOMAP=all (see README).
 public class CynoRelTests
 {
     private static readonly string[] Elbow = { "jieshu=4", "wanqu_banjing=300", "wanqu_jiaodu=90", "bihou=6", "OD=219", "OUTSIDE_DIAMETER=219", "NOMINAL_DIAMETER=200", "caizhi=_20", "end_cond_1=BW", "ANGLE=90" };
