@@ -107,15 +107,10 @@ namespace CYNOREL
         //---------------------------------------【2】绘制图元---------------------------------------
         public override List<ElementHolder> Create3DElements()
         {
-            List<ElementHolder> points = new List<ElementHolder>();
             List<ElementHolder> elements = Draw3DElements();
-            foreach(ElementHolder item in elements)
-            {
-                points.Add(item);
-            }
             //调用cpp函数计算体积
             double tiji = 0;
-            foreach(var item in points)
+            foreach(var item in elements)
             {
                 if(item!=null)
                 {
@@ -134,9 +129,9 @@ namespace CYNOREL
             //绘制保温图元
             if (this.insulationThickness > 0)
             {
-                points.AddRange(CreateInsulation(this.insulationThickness));
+                elements.AddRange(CreateInsulation(this.insulationThickness));
             }
-            return points;
+            return elements;
         }
         #region -------------------中心线绘制----------------------------------
         //---------------------------------------【3.4】绘制中心线---------------------------------------  
@@ -167,10 +162,9 @@ namespace CYNOREL
         //---------------------------------------【3.5】绘制保温---------------------------------------  
         public List<ElementHolder> CreateInsulation(double insulationThickness)
         {
-            List<ElementHolder> result = new List<ElementHolder>();
             this.mainPort.DiameterInMM += 2 * insulationThickness;
             this.runPort.DiameterInMM += 2 * insulationThickness;
-            result = Draw3DElements();
+            List<ElementHolder> result = Draw3DElements();
             if (result != null)
             {
                 for (int i = 1; i < result.Count + 1; i++)
