@@ -95,7 +95,7 @@ namespace CYNOREL
             this.mainPort.Direction = DVector3d.FromXYZ(-1, 0, 0);
             this.mainPort.Orientation = DVector3d.FromXYZ(0, 0, 1);
             this.mainPort.LocationInMM = DPoint3d.FromXYZ(0, 0, 0);
-            DVector3d RunPortDirection = DVector3d.FromXYZ(Math.Sin(System.Math.PI / 180 * this.wanqu_jiaodu) * Math.Cos(Math.PI / 180 * this.wanqu_jiaodu), 0,
+            DVector3d RunPortDirection = DVector3d.FromXYZ(Math.Sin(Math.PI / 180 * this.wanqu_jiaodu) * Math.Cos(Math.PI / 180 * this.wanqu_jiaodu), 0,
                                    Math.Sin(Math.PI / 180 * this.wanqu_jiaodu) * Math.Sin(Math.PI / 180 * this.wanqu_jiaodu));
             DVector3d RunportOrientation = DVector3d.FromXYZ(-Math.Sin(Math.PI / 180 * this.wanqu_jiaodu), 0, Math.Cos(Math.PI / 180 * this.wanqu_jiaodu));
             RunPortDirection.TryNormalize(out RunPortDirection);
@@ -135,10 +135,10 @@ namespace CYNOREL
         }
         #region -------------------中心线绘制----------------------------------
         //---------------------------------------【3.4】绘制中心线---------------------------------------  
-        public List<Bentley.Building.Mechanical.Components.ElementHolder> CreateCenterline()
+        public List<ElementHolder> CreateCenterline()
         {
 
-            List<Bentley.Building.Mechanical.Components.ElementHolder> newlist = new List<Bentley.Building.Mechanical.Components.ElementHolder>();
+            List<ElementHolder> newlist = new List<ElementHolder>();
 
             double port0Rad = BMEndPrepHelper.GetEndPrepLength(this.mainPort);
             double port1Rad = BMEndPrepHelper.GetEndPrepLength(this.runPort);
@@ -216,7 +216,7 @@ namespace CYNOREL
         public static double m_tolerance = 0.000001;
         public static bool is_xiangdeng(double d1, double d2)
         {
-            return System.Math.Abs(d1 - d2) < m_tolerance;
+            return Math.Abs(d1 - d2) < m_tolerance;
         }
     }
 
@@ -225,7 +225,7 @@ namespace CYNOREL
         private static System.Xml.XmlDocument system_ziti_xml = null;
         public static Hashtable get_caizhi_list(string value_map)
         {
-            IECClass p = Bentley.OpenPlant.Modeler.Api.BMECInstanceManager.Instance.Schema.GetClass(value_map);
+            IECClass p = BMECInstanceManager.Instance.Schema.GetClass(value_map);
             Hashtable hashtable = new Hashtable();
             foreach (IECProperty item in p)
             {
@@ -235,7 +235,7 @@ namespace CYNOREL
         }
         public static double get_midu(string value_map, string caizhi)
         {
-            IECClass p = Bentley.OpenPlant.Modeler.Api.BMECInstanceManager.Instance.Schema.GetClass(value_map);
+            IECClass p = BMECInstanceManager.Instance.Schema.GetClass(value_map);
             Hashtable hashtable = new Hashtable();
             foreach (IECProperty item in p)
             {
@@ -259,7 +259,7 @@ namespace CYNOREL
                 system_ziti_xml.XmlResolver = null;
                 if (!System.IO.File.Exists(tag2))
                 {
-                    System.Windows.Forms.MessageBox.Show(tag2 + "文件不存在!");
+                    MessageBox.Show(tag2 + "文件不存在!");
                     system_ziti_xml = null;
                     return null;
                 }
@@ -268,9 +268,9 @@ namespace CYNOREL
 
             System.Xml.XmlNodeList node_list = system_ziti_xml.SelectSingleNode("ziti").ChildNodes;
             int i = 0;
-            foreach (object item in node_list)
+            foreach (System.Xml.XmlNode item in node_list)
             {
-                System.Xml.XmlNodeList item_list = (item as System.Xml.XmlElement).ChildNodes;
+                System.Xml.XmlNodeList item_list = item.ChildNodes;
                 ziti_arr[i] = int.Parse(item_list.Item(0).InnerText);
 
                 i++;
@@ -293,7 +293,7 @@ namespace CYNOREL
                 system_ziti_xml.XmlResolver = null;
                 if (!System.IO.File.Exists(tag2))
                 {
-                    System.Windows.Forms.MessageBox.Show(tag2 + "文件不存在!");
+                    MessageBox.Show(tag2 + "文件不存在!");
                     system_ziti_xml = null;
                     return;
                 }
@@ -305,9 +305,9 @@ namespace CYNOREL
             }
             System.Xml.XmlNodeList node_list = system_ziti_xml.SelectSingleNode("ziti").ChildNodes;
             int i = 0;
-            foreach (object item in node_list)
+            foreach (System.Xml.XmlNode item in node_list)
             {
-                System.Xml.XmlNodeList item_list = (item as System.Xml.XmlElement).ChildNodes;
+                System.Xml.XmlNodeList item_list = item.ChildNodes;
                 item_list.Item(0).InnerText = ziti[i].ToString();
 
                 i++;
