@@ -249,7 +249,7 @@ namespace CYNOREL
             string projectdatasetpath = Bentley.MstnPlatformNET.InteropServices.Utilities.ComApp.ActiveWorkspace.ConfigurationVariableValue("_USTN_PROJECTDATASET", false);
             string[] tags = System.Text.RegularExpressions.Regex.Split(projectdatasetpath, "OpenPlantModeler", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             //字体配置文件路径
-            string tag2 = projectdatasetpath + "\\Schemas\\zhusi_ziti_yangshi.xml";
+            string ziti_xml_path = projectdatasetpath + "\\Schemas\\zhusi_ziti_yangshi.xml";
 
             //读取xml文件
             int[] ziti_arr = new int[2];
@@ -257,13 +257,13 @@ namespace CYNOREL
             {
                 system_ziti_xml = new System.Xml.XmlDocument();
                 system_ziti_xml.XmlResolver = null;
-                if (!System.IO.File.Exists(tag2))
+                if (!System.IO.File.Exists(ziti_xml_path))
                 {
-                    MessageBox.Show(tag2 + "文件不存在!");
+                    MessageBox.Show(ziti_xml_path + "文件不存在!");
                     system_ziti_xml = null;
                     return null;
                 }
-                system_ziti_xml.Load(tag2);
+                system_ziti_xml.Load(ziti_xml_path);
             }
 
             System.Xml.XmlNodeList node_list = system_ziti_xml.SelectSingleNode("ziti").ChildNodes;
@@ -284,22 +284,22 @@ namespace CYNOREL
             string projectdatasetpath = Bentley.MstnPlatformNET.InteropServices.Utilities.ComApp.ActiveWorkspace.ConfigurationVariableValue("_USTN_PROJECTDATASET", false);
             string[] tags = System.Text.RegularExpressions.Regex.Split(projectdatasetpath, "OpenPlantModeler", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             //字体配置文件路径
-            string tag2 = projectdatasetpath + "\\Schemas\\zhusi_ziti_yangshi.xml";
+            string ziti_xml_path = projectdatasetpath + "\\Schemas\\zhusi_ziti_yangshi.xml";
 
             //读取xml文件
             if (system_ziti_xml == null)
             {
                 system_ziti_xml = new System.Xml.XmlDocument();
                 system_ziti_xml.XmlResolver = null;
-                if (!System.IO.File.Exists(tag2))
+                if (!System.IO.File.Exists(ziti_xml_path))
                 {
-                    MessageBox.Show(tag2 + "文件不存在!");
+                    MessageBox.Show(ziti_xml_path + "文件不存在!");
                     system_ziti_xml = null;
                     return;
                 }
                 else
                 {
-                    system_ziti_xml.Load(tag2);
+                    system_ziti_xml.Load(ziti_xml_path);
                 }
 
             }
@@ -312,7 +312,7 @@ namespace CYNOREL
 
                 i++;
             }
-            system_ziti_xml.Save(tag2);
+            system_ziti_xml.Save(ziti_xml_path);
         }
     }
 
